@@ -278,7 +278,7 @@ namespace AllaNor
                       frmClientID frmRegClient = new frmClientID();
                       frmRegClient.Controls["lblProductCodeValue"].Text = ProductTypeIn;
                       DialogResult Result = frmRegClient.ShowDialog();
-                   if  (Result == DialogResult.OK)
+                   if  ((Result == DialogResult.OK) && File.Exists(FileName))
                    {
                        DataTable dtLicenseInfo = new DataTable();
                        dtLicenseInfo.ReadXml(FileName);

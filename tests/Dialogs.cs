@@ -11,6 +11,7 @@ namespace Security.Tests
     // keeping its text. A click that opens another modal window is posted, not run inside the timer's tick.
     sealed class Dialogs : IDisposable
     {
+        public const string RegistrationError = "Registration Error, please try again or contact your system administrator";
         private readonly Timer timer = new Timer { Interval = 100 };
         private readonly HashSet<Form> answered = new HashSet<Form>();
         private readonly string clientId;

@@ -18,7 +18,7 @@ namespace Security.Tests
             using (Dialogs dialogs = new Dialogs())
             {
                 Assert.False(license.RegisterLicense("registertest", Guid.NewGuid().ToString().ToUpper()));
-                Assert.Equal(new[] { "Registration Error, please try again or contact your system administrator" }, dialogs.Messages);
+                Assert.Equal(new[] { Dialogs.RegistrationError }, dialogs.Messages);
             }
             Assert.False(license.IsLicensed);
             Assert.Equal(before, Directory.GetFiles(license.showExecutingDirectory(), "*.xml"));
