@@ -1,6 +1,5 @@
 // Stand-in for WMI (System.Management), which Mono does not implement. Only the members that PRIBEVIO calls:
 // it answers the baseboard query with one object whose SerialNumber is this machine's id (/etc/machine-id).
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 
