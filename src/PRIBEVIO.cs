@@ -28,7 +28,7 @@ namespace AllaNor
 
         private void btnRegister_Click(object sender, EventArgs e)
         {
-            string ClientID = tbClientID.Text.ToString().ToUpper();
+            string ClientID = tbClientID.Text.ToUpper();
             try
             {
                 
@@ -37,7 +37,7 @@ namespace AllaNor
                 MyPRIBEVIO.RegisterLicense(lblProductCodeValue.Text.ToLower(), ClientID);
                 this.Hide();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 MessageBox.Show("The Client ID you entered is not valid.\nPlease check the Client ID provided and enter it exactly as provided.");
                 this.Hide();
