@@ -223,8 +223,7 @@ namespace AllaNor
         private bool privForceUpdate = false;
         public string showExecutingDirectory()
         {
-            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            return path;
+            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         }
         public static string EncryptDecrypt(string textToEncrypt)
         {
