@@ -17,7 +17,7 @@ namespace CheckLicense
             }
             bool forceUpdate = args.Length > 1 && args[1] == "force";
             PRIBEVIO license = new PRIBEVIO();
-            bool licensed = license.CheckLicense(args[0], forceUpdate, args.Length > 2 ? args[2] : "Not Supplied");
+            bool licensed = args.Length > 2 ? license.CheckLicense(args[0], forceUpdate, args[2]) : license.CheckLicense(args[0], forceUpdate);
             Console.WriteLine(licensed ? "Product " + args[0] + " is licensed." : "Product " + args[0] + " is not licensed.");
             Console.WriteLine("IsLicensed: " + license.IsLicensed);
             Console.WriteLine("ClientID: " + license.ClientID);
